@@ -50,6 +50,7 @@ namespace IxriRen.RightClick.Player
             UpdateMoveControl();
             UpdateRevive();
             UpdateUnitsBounds();
+            UpdateEnergyUi();
         }
 
         void UpdateFollowCursor()
@@ -81,13 +82,16 @@ namespace IxriRen.RightClick.Player
 
         void UpdateRevive()
         {
-            // Right click spends energy to revive; the energy UI is refreshed only on success,
-            // since a failed attempt spends nothing here.
+            // Right click spends energy to revive; a revive that brings a unit back ends the
+            // right-click tip.
             if (PlayerNode && Input.GetMouseButtonDown(1))
             {
                 if (PlayerNode.CanRevive())
                 {
-                    PlayerNode.Revive();
+                    if (PlayerNode.Revive())
+                    {
+                        UiManager.ReviveHud.Tutorial.NotifyRightClickSuccessful();
+                    }
                     UpdateEnergyUi();
                 }
                 else

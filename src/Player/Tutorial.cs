@@ -23,8 +23,8 @@ namespace IxriRen.RightClick.Player
 
         void Start()
         {
-            // Disabling the component stops Update, so the tips never appear when the setting is
-            // off.
+            // Disabling the component stops Update and the revive HUD's tip, so the tips never
+            // appear when the setting is off.
             if (!Settings.Current.IsShowTutorial)
             {
                 enabled = false;
@@ -81,7 +81,7 @@ namespace IxriRen.RightClick.Player
 
         public void OnReviveHudTriggerEnter(Unit unit)
         {
-            if (HasRightClicked) return;
+            if (HasRightClicked || !enabled) return;
 
             // Only the first unit entering the revive HUD is tracked; others are ignored until it
             // exits.

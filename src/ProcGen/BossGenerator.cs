@@ -45,6 +45,11 @@ namespace IxriRen.RightClick.ProcGen
         {
             UpdateBossDestroy();
             UpdateBossSpawn();
+
+            if (Boss)
+            {
+                GameManager.UiManager.SetBossHealthBarValue((float)Boss.Health / Boss.MaxHealth);
+            }
         }
 
         // if we have generated boss, spawn condition is that the game score reaches the next score goal

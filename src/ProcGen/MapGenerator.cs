@@ -132,7 +132,7 @@ namespace IxriRen.RightClick.ProcGen
             int count = energy / smallOrb.Energy;
 
             // check for obstacle layer, ensure no orb drop inside obstacles
-            int layerMask = Parameters.LayerMaskObstacle & Parameters.LayerMaskEnvironment;
+            int layerMask = Parameters.LayerMaskObstacle | Parameters.LayerMaskEnvironment;
 
             for (int i = 0; i < count; i++)
             {
@@ -181,7 +181,7 @@ namespace IxriRen.RightClick.ProcGen
 
             // compute size and check for site
             Vector2 size = orbInstance.GetComponent<Collider2D>().bounds.size;
-            int layerMask = Parameters.LayerMaskUnit & Parameters.LayerMaskEnvironment;
+            int layerMask = Parameters.LayerMaskUnit | Parameters.LayerMaskEnvironment;
 
             // There is no retry limit, so this loop runs until a clear site is found.
             while (!CommonUtils.IsSiteClear(spawnPosition, size, layerMask))
