@@ -21,6 +21,8 @@ namespace Example
     /// <summary>
     /// Builds the game's scene and prefabs in code, as the engine's scene files would, with blank
     /// placeholders for art and sound. Scene objects are built inactive, wired, then woken together.
+    /// Environment areas are at most 1.2 deep, so that a node dying inside one can drop its orbs
+    /// beside it: the orb site search has no retry limit.
     /// </summary>
     public class GameScene
     {
@@ -128,8 +130,8 @@ namespace Example
             MapGenerator.NumMist = 2;
             MapGenerator.BuildingPrefabs = new[] { EnvironmentPrefab("Building", Parameters.LayerObstacle, new Vector2(1, 1), false) };
             MapGenerator.PropPrefabs = new[] { EnvironmentPrefab("Prop", 0, new Vector2(0.5f, 0.5f), false) };
-            MapGenerator.PoolPrefabs = new[] { EnvironmentPrefab("Pool", Parameters.LayerEnvironment, new Vector2(3, 2), true) };
-            MapGenerator.HighGrassPrefabs = new[] { EnvironmentPrefab("HighGrass", Parameters.LayerEnvironment, new Vector2(3, 3), true) };
+            MapGenerator.PoolPrefabs = new[] { EnvironmentPrefab("Pool", Parameters.LayerEnvironment, new Vector2(3, 1), true) };
+            MapGenerator.HighGrassPrefabs = new[] { EnvironmentPrefab("HighGrass", Parameters.LayerEnvironment, new Vector2(3, 1), true) };
             MapGenerator.MistPrefabs = new[] { EnvironmentPrefab("Mist", 0, new Vector2(4, 4), true) };
 
             BossGenerator = mapObject.AddComponent<BossGenerator>();
@@ -148,8 +150,8 @@ namespace Example
             launchPadObject.layer = Parameters.LayerEnvironment;
             launchPadObject.transform.position = new Vector3(20, 0);
             launchPadObject.AddComponent<BoxCollider2D>().isTrigger = true;
-            launchPadObject.GetComponent<BoxCollider2D>().size = new Vector2(4, 4);
-            launchPadObject.AddComponent<SpriteRenderer>().size = new Vector2(4, 4);
+            launchPadObject.GetComponent<BoxCollider2D>().size = new Vector2(4, 1.2f);
+            launchPadObject.AddComponent<SpriteRenderer>().size = new Vector2(4, 1.2f);
             GameManager.LaunchPad = launchPadObject.AddComponent<LaunchPad>();
             GameManager.LaunchPad.HackDuration = 5f;
             GameManager.LaunchPad.ProgressBar = BuildBar(canvas, "ProgressBar", 0f);
@@ -239,10 +241,13 @@ namespace Example
         // Prefabs
         // -------
 
+        /// <summary>
+        /// The size scales the collider, not the object: attack ranges are measured on the
+        /// collider's own radius.
+        /// </summary>
         private static Warrior BuildWarriorPrefab(string name, UnitType type, int maxHealth, float size)
         {
             var root = Prefab(name, Parameters.LayerUnit);
-            root.transform.localScale = new Vector3(size, size, 1);
             var unit = root.AddComponent<Warrior>();
             unit.UnitName = name;
             unit.Type = type;
@@ -264,7 +269,7 @@ namespace Example
 
             unit.Rigidbody = root.AddComponent<Rigidbody2D>();
             unit.Collider = root.AddComponent<CircleCollider2D>();
-            unit.Collider.radius = 0.4f;
+            unit.Collider.radius = 0.4f * size;
 
             var spriteObject = Child(root, "Sprite");
             unit.Animator = root.AddComponent<UnitAnimator>();

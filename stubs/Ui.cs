@@ -41,55 +41,34 @@ namespace UnityEngine.UI
         public string text = "";
     }
 
-    // Setting value, isOn or value to something new invokes onValueChanged.
-    public class Slider : MonoBehaviour
+    // Setting the value to something new invokes onValueChanged.
+    public abstract class ValueControl<T> : MonoBehaviour
     {
-        public UnityEvent<float> onValueChanged = new UnityEvent<float>();
-        private float Value;
+        public UnityEvent<T> onValueChanged = new UnityEvent<T>();
+        private T Value;
 
-        public float value
+        protected T Get() => Value;
+
+        protected void Set(T value)
         {
-            get => Value;
-            set
-            {
-                if (Value == value) return;
-                Value = value;
-                onValueChanged.Invoke(value);
-            }
+            if (EqualityComparer<T>.Default.Equals(Value, value)) return;
+            Value = value;
+            onValueChanged.Invoke(value);
         }
     }
 
-    public class Dropdown : MonoBehaviour
+    public class Slider : ValueControl<float>
     {
-        public UnityEvent<int> onValueChanged = new UnityEvent<int>();
-        private int Value;
-
-        public int value
-        {
-            get => Value;
-            set
-            {
-                if (Value == value) return;
-                Value = value;
-                onValueChanged.Invoke(value);
-            }
-        }
+        public float value { get => Get(); set => Set(value); }
     }
 
-    public class Toggle : MonoBehaviour
+    public class Dropdown : ValueControl<int>
     {
-        public UnityEvent<bool> onValueChanged = new UnityEvent<bool>();
-        private bool IsOn;
+        public int value { get => Get(); set => Set(value); }
+    }
 
-        public bool isOn
-        {
-            get => IsOn;
-            set
-            {
-                if (IsOn == value) return;
-                IsOn = value;
-                onValueChanged.Invoke(value);
-            }
-        }
+    public class Toggle : ValueControl<bool>
+    {
+        public bool isOn { get => Get(); set => Set(value); }
     }
 }
