@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using Example;
+using IxriRen.RightClick.Ai;
 using IxriRen.RightClick.Core;
 using IxriRen.RightClick.Units;
 using UnityEngine;
@@ -85,11 +86,13 @@ namespace Tests
         }
 
         /// <summary>
-        /// A corpse from a neutral node that keeps one living unit far away, so the node stays.
+        /// A corpse from a neutral node that keeps one living unit far away, so the node stays. The
+        /// node has no AI, which would put its units to sleep so far from the player.
         /// </summary>
         public Unit SpawnCorpse(Vector2 position)
         {
             Node node = SpawnNode(NeutralNodePrefab, new Vector2(200, 200), 1);
+            UnityEngine.Object.Destroy(node.GetComponent<NodeControllerAi>());
             Unit corpse = SpawnUnit(node, position);
             Frames(1);
             corpse.Killed();
