@@ -47,14 +47,8 @@ public static class PlayerPrefs
     public static int GetInt(string key, int defaultValue = 0) =>
         Store.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
 
-    public static string GetString(string key, string defaultValue = "") =>
-        Store.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
-
     public static void SetFloat(string key, float value) => Store[key] = value;
     public static void SetInt(string key, int value) => Store[key] = value;
-    public static void SetString(string key, string value) => Store[key] = value;
-    public static bool HasKey(string key) => Store.ContainsKey(key);
-    public static void DeleteAll() => Store.Clear();
 
     // Lines of key, type (f, i or s) and value, separated by tabs.
     public static void Save()

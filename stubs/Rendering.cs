@@ -129,17 +129,14 @@ public static class Cursor
 {
     // Stand-in only: what the last SetCursor call gave.
     public static Texture2D CurrentTexture { get; private set; }
-    public static Vector2 CurrentHotspot { get; private set; }
 
     public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode)
     {
         CurrentTexture = texture;
-        CurrentHotspot = hotspot;
     }
 
     internal static void Reset()
     {
         CurrentTexture = null;
-        CurrentHotspot = Vector2.zero;
     }
 }

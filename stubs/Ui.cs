@@ -15,7 +15,6 @@ namespace UnityEngine.Events
         private readonly List<UnityAction<T0>> Listeners = new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> call) => Listeners.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => Listeners.Remove(call);
 
         public void Invoke(T0 arg0)
         {
