@@ -71,6 +71,8 @@ namespace Example
             {
                 obj.SetActive(true);
             }
+            // The music source plays on awake, as the engine starts it with the scene.
+            GameManager.AudioManager.BgmSource.Play();
         }
 
         // -----
@@ -167,6 +169,8 @@ namespace Example
         {
             var audioManager = managerObject.AddComponent<AudioManager>();
             audioManager.BgmSource = managerObject.AddComponent<AudioSource>();
+            audioManager.BgmSource.clip = new AudioClip("Music");
+            audioManager.BgmSource.loop = true;
             audioManager.SfxSource = managerObject.AddComponent<AudioSource>();
             audioManager.Clips = Array.ConvertAll(SoundNames, name => new AudioClip(name));
             audioManager.LowPriorityInterval = 0.1f;

@@ -35,6 +35,10 @@ namespace Tests
             panel.DropdownLanguage = menu.AddComponent<Dropdown>();
             panel.ToggleTutorial = menu.AddComponent<Toggle>();
             panel.SliderMultiplier = 10;
+            var title = new GameObject("Title").AddComponent<TextLoader>();
+            title.transform.SetParent(menu.transform);
+            title.UiText = title.gameObject.AddComponent<Text>();
+            title.TextIdentifier = "SettingsTitle";
             menu.SetActive(true);
             game.Frames(1);
             Assert.Equal("Energy", label.text);
@@ -42,10 +46,12 @@ namespace Tests
             panel.SliderMasterVolume.value = 5;
             panel.SliderSfxVolume.value = 4;
             Assert.Equal(0.2f, game.GameManager.AudioManager.SfxSource.volume, 4);
+            // Every control applies at once, the panel's own texts included.
             panel.DropdownLanguage.value = (int)Languages.Spanish;
+            Assert.Equal(("Energía", "Configuración"), (label.text, title.UiText.text));
             panel.ToggleTutorial.isOn = false;
+            Assert.False(Settings.Current.IsShowTutorial);
             menu.SetActive(false);
-            Assert.Equal("Energía", label.text);
 
             // Reads the saved file again, as a restart would.
             PlayerPrefs.FilePath = PlayerPrefs.FilePath;
@@ -55,9 +61,9 @@ namespace Tests
             Assert.False(panel.ToggleTutorial.isOn);
 
             panel.ResetDefault();
-            menu.SetActive(false);
             var settings = Settings.Current;
             Assert.Equal(new[] { 1f, 0.5f, 1f }, new[] { settings.MasterVolume, settings.BgmVolume, settings.SfxVolume });
+            Assert.Equal(Translation.DetectSystemLanguage(), settings.Language);
             Assert.True(settings.IsShowTutorial);
         }
 
@@ -308,6 +314,10 @@ namespace Tests
             game.Frames(15);
             Assert.False(fades[0]);
             Assert.False(fades[1].gameObject.activeSelf);
+            // Reused from the pool, it fades again over the whole duration.
+            Assert.Same(fades[1].gameObject, ObjectPool.Instance.Spawn("Fade"));
+            game.Frames(11);
+            Assert.InRange(fades[1].Sprite.color.a, 0.4f, 0.7f);
 
             var blink = ObjectPool.Instance.Spawn("Blink");
             var flash = blink.GetComponent<FlashRenderer>();

@@ -92,7 +92,7 @@ namespace Tests
         }
 
         [Fact]
-        public void SfxUseSettingsVolumeLowPriorityRepeatsWaitAndLoopsStopOnce()
+        public void MusicAndSfxUseSettingsVolumeLowPriorityRepeatsWaitAndLoopsStopOnce()
         {
             var game = new TestGame(setup: scene =>
             {
@@ -101,6 +101,13 @@ namespace Tests
             });
             var audio = game.GameManager.AudioManager;
             Assert.Equal(0.2f, audio.SfxSource.volume, 4);
+            // The music plays from the scene's start at master x music volume, and follows a change.
+            Assert.True(audio.BgmSource.isPlaying);
+            Assert.Contains("Music", AudioSource.Log);
+            Assert.Equal(0.25f, audio.BgmSource.volume, 4);
+            Settings.Current.BgmVolume = 1f;
+            Settings.Refresh();
+            Assert.Equal(0.5f, audio.BgmSource.volume, 4);
             const string clip = "Laser_ricochet";
             audio.PlaySfx(clip);
             audio.PlaySfxLowPriority(clip);
@@ -272,10 +279,12 @@ namespace Tests
             var colors = new GameObject("Colors").AddComponent<ColorManager>();
             colors.IsFixedColorForPlayerMode = true;
             Assert.Equal(1, colors.GetPlayerColorIndex());
+            var picks = Enumerable.Range(0, 21).Select(i => colors.GetRandomColorIndexLeastUsed());
+            // The 21 colours of computer nodes (2 to 22, never the player's 1) are each used once
+            // before any twice.
+            Assert.Equal(Enumerable.Range(2, 21), picks.OrderBy(i => i));
             colors.IsFixedColorForPlayerMode = false;
-            var picks = Enumerable.Range(0, 21).Select(i => colors.GetPlayerColorIndex());
-            // The 21 pickable colours (1 and 3 to 22) are each used once before any twice.
-            Assert.Equal(21, picks.Distinct().Count());
+            Assert.InRange(colors.GetPlayerColorIndex(), 2, 22);
             // Twice, as a tie among all would not give the same colour again.
             for (int i = 0; i < 2; i++)
             {

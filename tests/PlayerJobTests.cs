@@ -34,6 +34,7 @@ namespace Tests
 
             Assert.True(corpse.IsAlive);
             Assert.Same(game.PlayerNode, corpse.NodeToFollow);
+            Assert.True(corpse.UnitGraphics.SpriteAllyCircle.enabled);
             Assert.False(farCorpse.IsAlive);
             Assert.Equal(4, game.PlayerNode.UnitList.Count);
             Assert.Equal(20, game.PlayerNode.ReviveEnergy);

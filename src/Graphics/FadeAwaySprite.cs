@@ -21,6 +21,12 @@ namespace IxriRen.RightClick.Graphics
             SetupColorLerp();
         }
 
+        void OnEnable()
+        {
+            // Restarted on enable so each reuse from the pool fades again from the start colour.
+            Step = 0;
+        }
+
         void Update()
         {
             UpdateFadingTransparency();

@@ -91,6 +91,7 @@ namespace IxriRen.RightClick.Graphics
             ResetToNormalColor();
             SetOutlineCorpseEnabled(false);
             SetSortingLayer(Parameters.SortingLayerIdDefault);
+            SpriteAllyCircle.enabled = true;
         }
 
         public void OnHit(int damage)

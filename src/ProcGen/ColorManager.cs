@@ -67,9 +67,9 @@ namespace IxriRen.RightClick.ProcGen
         {
             // record which indices are the least used
             List<int> candidates = new List<int>();
-            // The search always starts from index 1 and scans from index 3, so index 2 is never
-            // chosen here and index 0 is never considered.
-            candidates.Add(1);
+            // The search starts from index 2 and scans from index 3, so neither the neutral index 0
+            // nor the player's fixed index 1 is chosen here.
+            candidates.Add(2);
 
             // find which ones are the least used & record those color indices in list
             int v = 2;

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 namespace IxriRen.RightClick.Ui
 {
     /// <summary>
-    /// Loads settings when shown and saves them when hidden; every slider change is pushed to the
+    /// Loads settings when shown and saves them when hidden; every control change is pushed to the
     /// live settings at once.
     /// </summary>
     public class SettingsPenal : MonoBehaviour
@@ -81,7 +81,8 @@ namespace IxriRen.RightClick.Ui
             SliderMasterVolume.onValueChanged.AddListener(OnValueChangedListener);
             SliderBgmVolume.onValueChanged.AddListener(OnValueChangedListener);
             SliderSfxVolume.onValueChanged.AddListener(OnValueChangedListener);
-            SliderMasterVolume.onValueChanged.AddListener(OnValueChangedListener);
+            DropdownLanguage.onValueChanged.AddListener(OnValueChangedListener);
+            ToggleTutorial.onValueChanged.AddListener(OnValueChangedListener);
         }
     }
 } // End of namespace.
