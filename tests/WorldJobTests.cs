@@ -17,7 +17,7 @@ namespace Tests
         }
 
         [Fact]
-        public void UnitHitsWhenItsAttackWindowEndsAndDiesAsACorpseOrForGoodAsAPlayerUnit()
+        public void UnitHitsWhenItsAttackWindowEndsAndDiesAsACorpseOrForGoodAsAPlayerUnitOrOnItsLastLife()
         {
             var game = new TestGame();
             Unit attacker = game.SpawnUnit(game.PlayerNode, new Vector2(10, 0));
@@ -35,6 +35,14 @@ namespace Tests
             target.Killed();
             Assert.False(target.IsAlive);
             Assert.Equal(Parameters.LayerCorpse, target.gameObject.layer);
+            // Each revive takes a life; a unit dies for good on its last one.
+            for (int life = 2; life <= Parameters.MaxUnitLives; life++)
+            {
+                Assert.True(target.gameObject.activeSelf);
+                target.NodeToFollow.RegisterUnit(target);
+                target.Killed();
+            }
+            Assert.False(target.gameObject.activeSelf);
 
             attacker.Killed();
             Assert.False(attacker.gameObject.activeSelf);

@@ -129,7 +129,7 @@ namespace IxriRen.RightClick.Ai
             {
                 TargetCorpse = UnitUtils.GetAnyUnitInRadius(nodePos, AggroRange, false);
             }
-            // Enemy node can't take powerups.
+            // Neutral node can't take powerups.
             if (!Node.IsNeutral)
             {
                 // For neutral nodes TargetPowerup is never set here.
@@ -215,8 +215,8 @@ namespace IxriRen.RightClick.Ai
             // ahead of the current heading. With zero velocity the heading is zero, so the
             // direction is fully random.
             Vector2 jiggleSteering = ((Vector2)transform.position + currentVelocity.normalized * Parameters.WanderCircleDistance + Random.insideUnitCircle * Parameters.WanderCircleRadius - (Vector2)transform.position).normalized * Parameters.WanderSteeringForce;
-            // Normalized, so wander speed is always 1 regardless of MoveSpeed.
-            Vector2 newVelocity = (currentVelocity + jiggleSteering).normalized;
+            // Normalized, then scaled so the node wanders at MoveSpeed.
+            Vector2 newVelocity = (currentVelocity + jiggleSteering).normalized * MoveSpeed;
 
             Rigidbody.velocity = newVelocity;
         }

@@ -63,10 +63,10 @@ namespace IxriRen.RightClick.Ai
             }
             else
             {
-                Vector2 nodePos = Unit.NodeToFollow.transform.position;
                 // Follow node and target ally units.
                 if (IsNodeCommanded())
                 {
+                    Vector2 nodePos = Unit.NodeToFollow.transform.position;
                     // While commanded, player units and ally-targeting units always follow the
                     // node. Other units follow only when they have no target, and otherwise fall
                     // through to chasing.

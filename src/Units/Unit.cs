@@ -410,9 +410,9 @@ namespace IxriRen.RightClick.Units
             EndAttack();
             Stop();
 
-            // A player unit that dies is recycled to the pool for good; other units stay as
-            // corpses that can be revived.
-            if (IsPlayerUnit)
+            // A player unit, or a unit on its last life, that dies is recycled to the pool for good;
+            // other units stay as corpses that can be revived.
+            if (IsPlayerUnit || !HasMoreLife())
             {
                 Permadeath();
             }
