@@ -231,13 +231,12 @@ namespace IxriRen.RightClick.Ai
             {
                 // Uncommanded at rest, so units choose targets from their own aggro range.
                 Node.IsCommanded = false;
-                Rigidbody.velocity = (Vector2)Vector3.zero;
+                Rigidbody.velocity = Vector2.zero;
             }
             else
             {
                 Node.IsCommanded = true;
-                Vector3 velocity = targetVector.normalized * MoveSpeed;
-                Rigidbody.velocity = velocity;
+                Rigidbody.velocity = targetVector.normalized * MoveSpeed;
             }
         }
 
@@ -275,7 +274,7 @@ namespace IxriRen.RightClick.Ai
         private void SetInitialSpeed()
         {
             // Random heading with a speed anywhere from zero up to MoveSpeed.
-            Rigidbody.velocity = MoveSpeed * Random.insideUnitCircle;;
+            Rigidbody.velocity = MoveSpeed * Random.insideUnitCircle;
         }
     }
 }

@@ -84,7 +84,7 @@ namespace IxriRen.RightClick.Ai
                     return;
                 }
 
-                // Neigher.
+                // Neither.
                 Unit.Stop();
             }
         }

@@ -72,20 +72,19 @@ namespace IxriRen.RightClick.ProcGen
             candidates.Add(2);
 
             // find which ones are the least used & record those color indices in list
-            int v = 2;
             for (int i = 3; i < ColorUsedTimes.Length; i++)
             {
                 // candidate is one of the fewer used colors, set the candidates list to this candidate color
-                v = candidates[0];
+                int leastUsedIndex = candidates[0];
                 // A strictly lower count replaces the whole list; an equal count adds a tie, so
                 // the pick is uniform among the least used.
-                if (ColorUsedTimes[i] < ColorUsedTimes[v])
+                if (ColorUsedTimes[i] < ColorUsedTimes[leastUsedIndex])
                 {
                     candidates.Clear();
                     candidates.Add(i);
                 }
                 // if there's multiple equally used, add the new color to the candidates
-                else if (ColorUsedTimes[i] == ColorUsedTimes[v])
+                else if (ColorUsedTimes[i] == ColorUsedTimes[leastUsedIndex])
                 {
                     candidates.Add(i);
                 }
@@ -94,11 +93,11 @@ namespace IxriRen.RightClick.ProcGen
             }
 
             // pick one of the least used colors from candidates
-            int w = candidates[UnityEngine.Random.Range(0, candidates.Count)];
+            int chosenIndex = candidates[UnityEngine.Random.Range(0, candidates.Count)];
 
             // mark it used, and return this chosen color
-            ColorUsedTimes[w]++;
-            return w;
+            ColorUsedTimes[chosenIndex]++;
+            return chosenIndex;
         }
 
         // return the acutal color of current index

@@ -31,7 +31,7 @@ namespace IxriRen.RightClick.ProcGen
         {
             // if we haven't reach the waypoint yet, return
             Vector2 curPos = transform.position;
-            Vector2 wayPointPos = Waypoints[WaypointIndex].transform.position;
+            Vector2 wayPointPos = Waypoints[WaypointIndex].position;
             // Arrival tolerance is 0.5 units; a speed high enough to step over that radius in one
             // physics step can overshoot and never switch.
             if (Vector2.Distance(curPos, wayPointPos) > 0.5f)

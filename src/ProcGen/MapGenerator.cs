@@ -203,7 +203,7 @@ namespace IxriRen.RightClick.ProcGen
                 Vector2 spawnPosition = GenerateRandomPositionOnMap();
 
                 // get a prefab
-                bool flip = UnityEngine.Random.value >= 0.5f ? true : false;
+                bool flip = UnityEngine.Random.value >= 0.5f;
                 GameObject prefab = prefabs[UnityEngine.Random.Range(0, prefabs.Length)];
 
                 // instantiate prop

@@ -26,7 +26,7 @@ namespace IxriRen.RightClick.Projectiles
             Rigidbody.velocity = MoveSpeed * transform.right;
 
             // compute the distance from the source to target -> bullet's lifetime
-            float distance = Vector2.Distance(targetPos, (Vector2) transform.position);
+            float distance = Vector2.Distance(targetPos, transform.position);
 
             // destroy the bullet when it finsihs the distance, so it doesn't go on forever
             Destroy(gameObject, distance / MoveSpeed);

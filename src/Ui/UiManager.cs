@@ -33,7 +33,7 @@ namespace IxriRen.RightClick.Ui
 
         void Start()
         {
-            GameManager = GameManager = CommonUtils.GetGameManager();
+            GameManager = CommonUtils.GetGameManager();
             AudioManager = CommonUtils.GetGameManager().AudioManager;
         }
 
@@ -54,10 +54,10 @@ namespace IxriRen.RightClick.Ui
         public void AttachObjectToCanvas(GameObject attachObject)
         {
             var worldPos = attachObject.transform.position;
-            var viewPortPos = GameManager.MainCamera.WorldToScreenPoint(worldPos);
+            var screenPos = GameManager.MainCamera.WorldToScreenPoint(worldPos);
 
             attachObject.transform.SetParent(CanvasTransform, false);
-            attachObject.transform.position = viewPortPos;
+            attachObject.transform.position = screenPos;
         }
 
         public void ToggleBossUi(bool isActive)

@@ -470,15 +470,15 @@ namespace IxriRen.RightClick.Units
         private void TriggerCollisionHere(bool isEnter)
         {
             var isTriggered = false;
-            var epArray = UnitUtils.GetEnvironmentInRadius(transform.position, Collider.radius);
+            var environmentColliders = UnitUtils.GetEnvironmentInRadius(transform.position, Collider.radius);
 
-            foreach (var ep in epArray)
+            foreach (var environmentCollider in environmentColliders)
             {
-                if (!ep) continue;
+                if (!environmentCollider) continue;
 
                 if (!isTriggered)
                 {
-                    var launchPad = ep.GetComponent<LaunchPad>();
+                    var launchPad = environmentCollider.GetComponent<LaunchPad>();
                     if (launchPad)
                     {
                         launchPad.AddNodeCounter(this.NodeToFollow, isEnter ? 1 : -1);
@@ -489,7 +489,7 @@ namespace IxriRen.RightClick.Units
 
                 if (IsPlayerUnit)
                 {
-                    var obscurity = ep.GetComponent<Obscurity>();
+                    var obscurity = environmentCollider.GetComponent<Obscurity>();
                     if (obscurity)
                     {
                         obscurity.TriggeredCollision(isEnter);
