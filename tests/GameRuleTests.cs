@@ -15,7 +15,7 @@ namespace Tests
             var game = new TestGame();
             Unit unit = game.PlayerNode.UnitList[0];
             Unit ally = game.PlayerNode.UnitList[1];
-            Unit enemy = WorldJobTests.SpawnDummy(game, new Vector2(10, 0));
+            Unit enemy = WorldTests.SpawnDummy(game, new Vector2(10, 0));
             game.Frames(1);
             Assert.True(unit.IsValidTarget(enemy));
             Assert.False(unit.IsValidTarget(ally));
@@ -54,8 +54,8 @@ namespace Tests
             var game = new TestGame();
             var center = new Vector2(10, 0);
             Unit player = game.SpawnUnit(game.PlayerNode, center);
-            Unit neutral = WorldJobTests.SpawnDummy(game, new Vector2(11, 0));
-            Unit otherNeutral = WorldJobTests.SpawnDummy(game, new Vector2(10, 1));
+            Unit neutral = WorldTests.SpawnDummy(game, new Vector2(11, 0));
+            Unit otherNeutral = WorldTests.SpawnDummy(game, new Vector2(10, 1));
             Unit corpse = game.SpawnCorpse(new Vector2(9, 0));
 
             Assert.Equal(Set(player), Set(UnitUtils.GetUnitsInRadius(center, 2, true, game.PlayerNode, true)));

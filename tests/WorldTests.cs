@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests
 {
-    public class WorldJobTests
+    public class WorldTests
     {
         // A unit of a node far away (neutral by default): the node sleeps, so the unit stands still and never fights back.
         internal static Unit SpawnDummy(TestGame game, Vector2 position, Node prefab = null)

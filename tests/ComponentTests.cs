@@ -15,7 +15,7 @@ using Xunit;
 
 namespace Tests
 {
-    public class ComponentJobTests
+    public class ComponentTests
     {
         [Fact]
         public void SettingsPanelSavesLoadsResetsAndSwitchesShownTexts()

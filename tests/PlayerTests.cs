@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Tests
 {
-    public class PlayerJobTests
+    public class PlayerTests
     {
         [Fact]
         public void SquadFollowsTheCursorOnlyWhileTheLeftButtonIsHeld()

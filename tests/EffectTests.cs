@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Tests
 {
-    public class EffectJobTests
+    public class EffectTests
     {
         [Fact]
         public void EffectIsRecycledAtAnimationEndTimedAnewEachSpawnOrDestroyedWithoutPool()
