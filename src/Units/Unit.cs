@@ -410,8 +410,8 @@ namespace IxriRen.RightClick.Units
             EndAttack();
             Stop();
 
-            // A player unit, or a unit on its last life, that dies is recycled to the pool for good;
-            // other units stay as corpses that can be revived.
+            // A player unit, or a unit on its last life, that dies is recycled to the pool for
+            // good; other units stay as corpses that can be revived.
             if (IsPlayerUnit || !HasMoreLife())
             {
                 Permadeath();
